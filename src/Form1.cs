@@ -87,8 +87,13 @@ cambio = true;
 // effect after the service restart at the end.
 comando.CommandText = "ALTER LOGIN sa ENABLE";
 comando.ExecuteNonQuery();
-comando.CommandText = "ALTER LOGIN sa WITH PASSWORD = '<sa-password>'";
+// ALTER LOGIN takes no variables: the password from the ClaveSa setting goes as a parameter and the
+// server quotes it into the statement.
+comando.CommandText = "declare @sentencia nvarchar(max) = N'ALTER LOGIN sa WITH PASSWORD = N''' + REPLACE(@clave, N'''', N'''''') + N''''\r\n" +
+"exec (@sentencia)";
+comando.Parameters.AddWithValue("@clave", MySettings.Default.ClaveSa);
 comando.ExecuteNonQuery();
+comando.Parameters.Clear();
 }
 }
 catch (Exception pru)

@@ -47,6 +47,15 @@ namespace ActualizaFM.My {
                 return ((string)(this["ConectionString"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("<sa-password>")]
+        public string ClaveSa {
+            get {
+                return ((string)(this["ClaveSa"]));
+            }
+        }
     }
 }
 

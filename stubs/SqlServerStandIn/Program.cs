@@ -1,7 +1,8 @@
 // Stand-in for the SQL Server instance .\Formulacion, which these machines don't have. It is not a
 // database: it interprets no SQL and returns no rows. It answers the SQL Browser's instance lookup on
 // UDP 127.0.0.1:1434 and, on its own TCP port, just enough TDS for Open, ExecuteNonQuery and Close:
-// every batch succeeds with nothing returned. It prints each login and each batch, in order.
+// every batch or parameterised command succeeds with nothing returned. It prints each login and each
+// batch, in order.
 using System;
 using System.IO;
 using System.Net;
@@ -68,6 +69,11 @@ namespace SqlServerStandIn
                         Console.WriteLine("batch: " + Encoding.Unicode.GetString(message, headers, message.Length - headers));
                         Reply(stream, Done());
                     }
+                    else if (type == 0x03)
+                    {
+                        Console.WriteLine("batch: " + Rpc(message));
+                        Reply(stream, Done());
+                    }
                 }
             }
         }
@@ -88,6 +94,8 @@ namespace SqlServerStandIn
             ack[ack.Length - 4] = 15;
             Write(tokens, Token(0xAD, ack));
             Write(tokens, EnvChange(4, "4096", "4096"));
+            // The collation (Latin1_General, case-insensitive), which SqlCommand gives its text parameters.
+            Write(tokens, Token(0xE3, new byte[] { 7, 5, 0x09, 0x04, 0xD0, 0x00, 0x34, 0 }));
             Write(tokens, Done());
             Reply(stream, tokens.ToArray());
         }
@@ -98,6 +106,31 @@ namespace SqlServerStandIn
             int offset = BitConverter.ToUInt16(login, at);
             int characters = BitConverter.ToUInt16(login, at + 2);
             return Encoding.Unicode.GetString(login, offset, characters * 2);
+        }
+
+        // A parameterised command comes as an RPC of sp_executesql: the headers, the procedure (by name or
+        // by number), two option bytes, then each parameter as a name, a status byte, its type and its
+        // value. Only the nvarchar parameters that SqlCommand sends for short texts are read: the
+        // statement, the declaration of the parameters, then the values, each printed as name=value.
+        static string Rpc(byte[] rpc)
+        {
+            int at = BitConverter.ToInt32(rpc, 0);
+            int procedure = BitConverter.ToUInt16(rpc, at);
+            at += (procedure == 0xFFFF ? 4 : 2 + 2 * procedure) + 2;
+            var text = new StringBuilder();
+            while (at < rpc.Length)
+            {
+                string name = Encoding.Unicode.GetString(rpc, at + 1, 2 * rpc[at]);
+                at += 1 + 2 * rpc[at] + 1 + 1 + 2 + 5;
+                int length = BitConverter.ToUInt16(rpc, at);
+                string value = Encoding.Unicode.GetString(rpc, at + 2, length);
+                at += 2 + length;
+                if (text.Length == 0)
+                    text.Append(value);
+                else if (name != "")
+                    text.Append("\n" + name + "=" + value);
+            }
+            return text.ToString();
         }
 
         static byte[] EnvChange(byte kind, string newValue, string oldValue)

@@ -43,12 +43,13 @@ namespace ActualizaFM.Tests
         }
 
         [Fact]
-        public void LoginModeOneSwitchesToMixedAndEnablesSa()
+        public void LoginModeOneSwitchesToMixedAndEnablesSaWithTheSetPassword()
         {
-            Run run = Start(1, true);
+            Run run = Start(1, true, "Clave de esta farmacia");
 
             Assert.True(run.Ended);
-            Assert.Equal(new[] { "ALTER LOGIN sa ENABLE", "ALTER LOGIN sa WITH PASSWORD = '<sa-password>'" }, run.Batches.Take(2));
+            Assert.Equal("ALTER LOGIN sa ENABLE", run.Batches[0]);
+            Assert.EndsWith("\n@clave=Clave de esta farmacia", run.Batches[1]);
             Assert.StartsWith("RESTORE DATABASE [Formutmp]", run.Batches[2]);
             Assert.Contains("type=\"int\">2</value>", File.ReadAllText(Path.Combine(run.Registry, RegistryKey, "values.xml")));
         }
@@ -62,13 +63,21 @@ namespace ActualizaFM.Tests
             public List<string> Batches = new List<string>();
         }
 
-        static Run Start(int? loginMode, bool withServer)
+        // claveSa, when given, is set in ActualizaFM.exe.config for this run only.
+        static Run Start(int? loginMode, bool withServer, string claveSa = null)
         {
             var run = new Run { Registry = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) };
             Directory.CreateDirectory(Path.Combine(run.Registry, RegistryKey));
             if (loginMode != null)
                 File.WriteAllText(Path.Combine(run.Registry, RegistryKey, "values.xml"),
                     "<values>\n<value name=\"LoginMode\"\ntype=\"int\">" + loginMode + "</value>\n</values>\n");
+            string config = Path.Combine(AppContext.BaseDirectory, "ActualizaFM.exe.config");
+            string built = File.ReadAllText(config);
+            if (claveSa != null)
+                File.WriteAllText(config, "<configuration><configSections><sectionGroup name=\"applicationSettings\" type=\"System.Configuration.ApplicationSettingsGroup, System\">" +
+                    "<section name=\"ActualizaFM.My.MySettings\" type=\"System.Configuration.ClientSettingsSection, System\" /></sectionGroup></configSections>" +
+                    "<applicationSettings><ActualizaFM.My.MySettings><setting name=\"ClaveSa\" serializeAs=\"String\"><value>" + claveSa +
+                    "</value></setting></ActualizaFM.My.MySettings></applicationSettings></configuration>");
             var output = new List<string>();
             Process server = withServer ? Mono("SqlServerStandIn.exe", output) : null;
             try
@@ -90,6 +99,7 @@ namespace ActualizaFM.Tests
             }
             finally
             {
+                File.WriteAllText(config, built);
                 if (server != null)
                 {
                     server.Kill();
