@@ -70,6 +70,7 @@ string resultado = null;
 string instancia = " ";
 SqlCommand comando = new SqlCommand(instancia, conexion);
 bool cambio = false;
+bool fallo = false;
 try
 {
 // The default "Nolocalizado" is returned when the value is absent, so a missing key simply skips
@@ -99,6 +100,7 @@ comando.Parameters.Clear();
 catch (Exception pru)
 {
 Microsoft.VisualBasic.Interaction.MsgBox("Error al acceder a la instancia SQL    " + pru.Message, Microsoft.VisualBasic.MsgBoxStyle.OkOnly | Microsoft.VisualBasic.MsgBoxStyle.Exclamation, "Actualización Formulación");
+conexion.Close();
 Close();
 return;
 }
@@ -113,6 +115,7 @@ comando.ExecuteNonQuery();
 catch (Exception pru)
 {
 Microsoft.VisualBasic.Interaction.MsgBox("Error Restaurando base de datos de Actualización. Contacte con DALREVEL" + pru.Message, Microsoft.VisualBasic.MsgBoxStyle.OkOnly | Microsoft.VisualBasic.MsgBoxStyle.Exclamation, "Actualización Formulación");
+fallo = true;
 }
 try
 {
@@ -146,6 +149,7 @@ comando.ExecuteNonQuery();
 catch (Exception pru)
 {
 Microsoft.VisualBasic.Interaction.MsgBox("Error actualizando precios fase 1 SS2023 en la base de datos de formulación. Contacte con DALREVEL" + pru.Message, Microsoft.VisualBasic.MsgBoxStyle.OkOnly | Microsoft.VisualBasic.MsgBoxStyle.Exclamation, "Actualización Formulación");
+fallo = true;
 }
 try
 {
@@ -179,6 +183,7 @@ comando.ExecuteNonQuery();
 catch (Exception pru)
 {
 Microsoft.VisualBasic.Interaction.MsgBox("Error actualizando precios fase 2 SS2023 en la base de datos de formulación. Contacte con DALREVEL" + pru.Message, Microsoft.VisualBasic.MsgBoxStyle.OkOnly | Microsoft.VisualBasic.MsgBoxStyle.Exclamation, "Actualización Formulación");
+fallo = true;
 }
 try
 {
@@ -192,6 +197,7 @@ comando.ExecuteNonQuery();
 catch (Exception)
 {
 Microsoft.VisualBasic.Interaction.MsgBox("Error actualizando Formas farmaceuticas 1");
+fallo = true;
 }
 try
 {
@@ -204,9 +210,10 @@ catch (Exception pru)
 Microsoft.VisualBasic.Interaction.MsgBox("Los articulos nuevo ya estaban añadidos" + pru.Message, Microsoft.VisualBasic.MsgBoxStyle.Information, "Actualización Formulación");
 }
 // Only restarted when the login mode was changed, because that registry setting is read at service
-// start. Stop and Start throw if the service name does not exist, and that error is not caught
-// here.
+// start. Stop and Start throw if the service name does not exist, and that error is reported.
 if (cambio)
+{
+try
 {
 var reiniciaServicioSQL = new System.ServiceProcess.ServiceController("SQL Server (FORMULACION)");
 reiniciaServicioSQL.Stop();
@@ -214,7 +221,14 @@ reiniciaServicioSQL.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.
 reiniciaServicioSQL.Start();
 reiniciaServicioSQL.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running);
 }
-// Shown regardless of failures reported by the earlier steps.
+catch (Exception pru)
+{
+Microsoft.VisualBasic.Interaction.MsgBox("Error reiniciando el servicio SQL Server (FORMULACION)    " + pru.Message, Microsoft.VisualBasic.MsgBoxStyle.OkOnly | Microsoft.VisualBasic.MsgBoxStyle.Exclamation, "Actualización Formulación");
+fallo = true;
+}
+}
+// Shown only when no step above failed; each failure has already been reported.
+if (!fallo)
 Microsoft.VisualBasic.Interaction.MsgBox("Proceso de actualización realizado correctamente. Ya puede utilizar el programa de Formulación", Microsoft.VisualBasic.MsgBoxStyle.Information, "Actualización Formulación");
 conexion.Close();
 Close();
