@@ -59,7 +59,7 @@ try
 // If the catalogue database cannot be opened, nothing else is attempted and the form closes.
 conexion.Open();
 }
-catch (Exception pru)
+catch (Exception)
 {
 Microsoft.VisualBasic.Interaction.MsgBox("Asegurese de terner instalado y funcionando correctamente el programa de Formulación Magistral del DALREVEL. El proceso no será realizado.", Microsoft.VisualBasic.MsgBoxStyle.OkOnly | Microsoft.VisualBasic.MsgBoxStyle.Exclamation, "Actualización Formulación");
 
@@ -67,8 +67,7 @@ Close();
 return;
 }
 string resultado = null;
-string instancia = " ";
-SqlCommand comando = new SqlCommand(instancia, conexion);
+SqlCommand comando = new SqlCommand(" ", conexion);
 bool cambio = false;
 bool fallo = false;
 try
@@ -78,7 +77,7 @@ try
 resultado = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(My.MyProject.Computer.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Microsoft SQL Server\MSSQL.1\MSSQLServer", "LoginMode", "Nolocalizado"));
 // Only LoginMode 1 triggers the change to 2; any other value leaves both the login mode and sa
 // untouched, and cambio stays false.
-if ((resultado ?? "") == ("1" ?? ""))
+if (resultado == "1")
 {
 My.MyProject.Computer.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Microsoft SQL Server\MSSQL.1\MSSQLServer", "LoginMode", 2);
 // Set before the sa commands run, so even if they fail the flag is already true, though the early
