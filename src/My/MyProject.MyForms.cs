@@ -63,15 +63,13 @@ namespace ActualizaFM.My {
                     // is caught above. Add would throw on a duplicate, which the check prevents.
                     m_FormBeingCreated.Add(typeof(T), null);
                     try {
-                        string bypassstring;
                         try {
                             return new T();
                         }
                         catch (global::System.Reflection.TargetInvocationException ex) 
                         when (SetProjectError(ex) && ex.InnerException != null) {
-                            bypassstring = global::Microsoft.VisualBasic.CompilerServices.Utils.GetResourceString("WinForms_SeeInnerException", new string[] {
-                                    ex.InnerException.Message});
-                            throw new global::System.InvalidOperationException(bypassstring, ex.InnerException);
+                            throw new global::System.InvalidOperationException(global::Microsoft.VisualBasic.CompilerServices.Utils.GetResourceString("WinForms_SeeInnerException", new string[] {
+                                    ex.InnerException.Message}), ex.InnerException);
                         }
                     }
                     finally {
